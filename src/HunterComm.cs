@@ -207,7 +207,8 @@ namespace HunterCommunication
 
         /// <summary>
         /// Breadth-first search from player 1. Each list in pPoints is a full path from the start,
-        /// and allPoints records every cell already reached.
+        /// and allPoints records every cell already reached. The first step of the way to the nearest
+        /// scoring cell is then sent with sendKey, and its reply handed back.
         /// </summary>
         public String playAuto()
         {
@@ -267,6 +268,17 @@ namespace HunterCommunication
                 }
 
                 pPoints = newpPoints;
+            }
+
+            // The first step of the path that reached a scoring cell is sent as a key.
+            foreach (List<Tuple<int, int>> points in pPoints)
+            {
+                if (canvas[points.Last().Item1, points.Last().Item2] > 0)
+                {
+                    if (points[1].Item1 != p1X)
+                        return sendKey(points[1].Item1 > p1X ? "P" : "L");
+                    return sendKey(points[1].Item2 > p1Y ? "D" : "N");
+                }
             }
 
             return null;
