@@ -115,8 +115,9 @@ namespace HunterCommunication
                 // earlier values.
                 if (gameID != 0)
                 {
+                    // The moves line counts down, so maxMoves keeps the count the game started with.
                     Int32.TryParse(sr.ReadLine(), out tempID);
-                    maxMoves = tempID;
+                    maxMoves = Math.Max(maxMoves, tempID);
                     actMoves = tempID;
 
                     // The canvas is indexed [x, y]. Each row line holds 10 cells of two characters
