@@ -106,19 +106,19 @@ namespace HunterCommunication
             using (System.IO.StreamReader sr = new System.IO.StreamReader(stream))
             {
                 String firstString = sr.ReadLine();
-                int tempID = 0;
+                int tempValue = 0;
 
-                Int32.TryParse(firstString, out tempID);
-                gameID = tempID;
+                Int32.TryParse(firstString, out tempValue);
+                gameID = tempValue;
 
                 // An ID of 0 means the reply carries no board. The state fields then keep their
                 // earlier values.
                 if (gameID != 0)
                 {
                     // The moves line counts down, so maxMoves keeps the count the game started with.
-                    Int32.TryParse(sr.ReadLine(), out tempID);
-                    maxMoves = Math.Max(maxMoves, tempID);
-                    actMoves = tempID;
+                    Int32.TryParse(sr.ReadLine(), out tempValue);
+                    maxMoves = Math.Max(maxMoves, tempValue);
+                    actMoves = tempValue;
 
                     // The canvas is indexed [x, y]. Each row line holds 10 cells of two characters
                     // each, so it needs at least 20 characters. For example, cell x = 3 reads
@@ -162,16 +162,16 @@ namespace HunterCommunication
 
                     // player 1
                     arr = mainInfo.Split(' ');
-                    Int32.TryParse(arr[0], out tempID);
+                    Int32.TryParse(arr[0], out tempValue);
                     // The server counts positions from 1 and the canvas counts from 0, so a
                     // reported column 1 becomes index 0.
-                    p1X = tempID - 1;
-                    Int32.TryParse(arr[1], out tempID);
-                    p1Y = tempID - 1;
-                    Int32.TryParse(arr[2], out tempID);
-                    p1H = tempID;
-                    Int32.TryParse(arr[3], out tempID);
-                    p1P = tempID;
+                    p1X = tempValue - 1;
+                    Int32.TryParse(arr[1], out tempValue);
+                    p1Y = tempValue - 1;
+                    Int32.TryParse(arr[2], out tempValue);
+                    p1H = tempValue;
+                    Int32.TryParse(arr[3], out tempValue);
+                    p1P = tempValue;
                     
                     // player 2
                     String secondInfo = sr.ReadLine();
@@ -180,14 +180,14 @@ namespace HunterCommunication
                     // Otherwise the p2 fields and isMultiplayer keep their previous values.
                     if (arr.Length == 4)
                     {
-                        Int32.TryParse(arr[0], out tempID);
-                        p2X = tempID - 1;
-                        Int32.TryParse(arr[1], out tempID);
-                        p2Y = tempID - 1;
-                        Int32.TryParse(arr[2], out tempID);
-                        p2H = tempID;
-                        Int32.TryParse(arr[3], out tempID);
-                        p2P = tempID;
+                        Int32.TryParse(arr[0], out tempValue);
+                        p2X = tempValue - 1;
+                        Int32.TryParse(arr[1], out tempValue);
+                        p2Y = tempValue - 1;
+                        Int32.TryParse(arr[2], out tempValue);
+                        p2H = tempValue;
+                        Int32.TryParse(arr[3], out tempValue);
+                        p2P = tempValue;
                         isMultiplayer = true;
                     }
 
